@@ -1,0 +1,12 @@
+namespace FenraNix.WinSchedulers
+{
+    /// <summary>
+    /// How a graph connects its data points.
+    /// </summary>
+    public enum TimeSchedulerGraphType
+    {
+        Line,
+        Step,
+        StepWithFill
+    }
+}
