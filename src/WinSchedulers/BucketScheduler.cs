@@ -11,7 +11,6 @@ using FenraNix.Utils;
 using FenraNix.WinSchedulers.ComponentModel;
 using FenraNix.WinSchedulers.Drawing;
 using FenraNix.WinSchedulers.Sections;
-using ScrollEventArgs = FenraNix.WinSchedulers.ComponentModel.ScrollEventArgs;
 
 namespace FenraNix.WinSchedulers
 {

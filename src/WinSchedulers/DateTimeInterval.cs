@@ -1,3 +1,4 @@
+global using TimeSchedulerInterval = FenraNix.WinSchedulers.DateTimeInterval;
 using System;
 
 namespace FenraNix.WinSchedulers

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using FenraNix.Collections;
-using FenraNix.Diagnostics;
 using FenraNix.Utils;
 using FenraNix.WinSchedulers.ComponentModel;
 using FenraNix.WinSchedulers.Descriptors;
