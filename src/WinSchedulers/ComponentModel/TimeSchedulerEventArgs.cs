@@ -123,48 +123,19 @@ namespace FenraNix.WinSchedulers.ComponentModel
     }
 
     /// <summary>
-    /// Lets a handler draw an object itself; setting Handled skips the default drawing.
+    /// Lets a handler draw a task's background or title itself; setting Handled skips the
+    /// default drawing of that part.
     /// </summary>
-    public class TimeSchedulerCustomDrawObjectEventArgs : EventArgs
+    public class TimeSchedulerCustomDrawObjectEventArgs : GridViewCustomDrawObjectEventArgs
     {
-        public TimeSchedulerCustomDrawObjectEventArgs(GridViewDrawingContext context, object data, Rect bounds)
-        {
-            Context = context;
-            Data = data;
-            Bounds = bounds;
-        }
-
-        /// <summary>
-        /// The drawing context of the content section.
-        /// </summary>
-        public GridViewDrawingContext Context { get; }
-        /// <summary>
-        /// The object being drawn.
-        /// </summary>
-        public object Data { get; }
-        /// <summary>
-        /// Where the object is drawn, in the context's coordinates.
-        /// </summary>
-        public Rect Bounds { get; }
-        /// <summary>
-        /// Set when the handler has drawn the object.
-        /// </summary>
-        public bool Handled { get; set; }
+        public TimeSchedulerCustomDrawObjectEventArgs(GridViewDrawingContext context, object data, Rect bounds) : base(context, data, bounds) { }
     }
 
     /// <summary>
     /// The settings menu is built and about to open; a handler may change its items.
     /// </summary>
-    public class TimeSettingsMenuResolvedEventArgs : EventArgs
+    public class TimeSettingsMenuResolvedEventArgs : GridViewSettingsMenuResolvedEventArgs
     {
-        public TimeSettingsMenuResolvedEventArgs(ContextMenu menu)
-        {
-            Menu = menu;
-        }
-
-        /// <summary>
-        /// The menu that will open.
-        /// </summary>
-        public ContextMenu Menu { get; }
+        public TimeSettingsMenuResolvedEventArgs(ContextMenu menu) : base(menu) { }
     }
 }
