@@ -13,8 +13,6 @@ namespace FenraNix.WinSchedulers
         #region Properties
 
         public object Data { get; }
-        public long Index { get; }
-        public Orientation Orientation { get; }
         public int Shift { get; }
         public int Size { get; }
 
@@ -22,11 +20,13 @@ namespace FenraNix.WinSchedulers
 
         #region Constructor
 
+        /// <summary>
+        /// The scroller also passes the header's index and orientation; nothing reads them back,
+        /// since a section's own orientation decides how its headers lie.
+        /// </summary>
         internal GridViewHeader(object data, long index, Orientation orientation, int shift, int size)
         {
             Data = data;
-            Index = index;
-            Orientation = orientation;
             Shift = shift;
             Size = size;
         }
