@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Windows;
@@ -102,8 +103,10 @@ namespace FenraNix.WinSchedulers.Drawing
                 formattedText = new FormattedText(text, CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, m_typeface, FontSize, GetSolidBrush(color), 1.0);
                 if (maxTextWidth > 0)
                     formattedText.MaxTextWidth = maxTextWidth;
+                // FormattedText lays out no line at all when its first line is taller than the
+                // limit, so the limit is at least one line; what runs past the box is clipped.
                 if (maxTextHeight > 0)
-                    formattedText.MaxTextHeight = maxTextHeight;
+                    formattedText.MaxTextHeight = Math.Max(maxTextHeight, Math.Ceiling(m_typeface.FontFamily.LineSpacing * FontSize));
                 formattedText.Trimming = TextTrimming.CharacterEllipsis;
             }
 
