@@ -34,6 +34,7 @@ namespace FenraNix.WinSchedulers.Tests
             Assert.Equal(0, list.CountAtLastChange);
 
             list.Remove("missing");
+            list.Clear();
             Assert.Equal(5, list.Changes);
         }
     }

@@ -26,6 +26,10 @@ internal abstract class ListCollection<T> : Collection<T>
     }
     protected override void ClearItems()
     {
+        // An empty list does not change, just as removing a missing item does not.
+        if (Count == 0)
+            return;
+
         base.ClearItems();
         OnCollectionChanged();
     }
