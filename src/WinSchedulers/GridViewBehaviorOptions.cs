@@ -15,6 +15,7 @@ namespace FenraNix.WinSchedulers
         private bool _allowMoveTask = true;
         private TimeSpan _autoRefresh;
         private bool _autoRefreshPanel;
+        private GridViewRefreshSection m_refreshPanel;
 
         #endregion
 
@@ -57,6 +58,13 @@ namespace FenraNix.WinSchedulers
                     return;
 
                 _autoRefresh = value;
+                // A shown panel restarts its timer as its Loaded handler starts it; TimerEnabled
+                // refuses a zero interval, so the timer stays off then.
+                if (m_refreshPanel != null)
+                {
+                    m_refreshPanel.TimerEnabled = false;
+                    m_refreshPanel.TimerEnabled = true;
+                }
                 m_owner.RefreshView();
             }
         }
@@ -75,8 +83,9 @@ namespace FenraNix.WinSchedulers
                 _autoRefreshPanel = value;
                 // Replacing the corner section refreshes the owner by itself. Both schedulers
                 // refresh themselves through IGridViewAutoRefresh.
+                m_refreshPanel = value ? new GridViewRefreshSection((IGridViewAutoRefresh)m_owner) : null;
                 m_owner.TopRightSection = value
-                    ? new GridViewControlSection(new GridViewRefreshSection((IGridViewAutoRefresh)m_owner))
+                    ? new GridViewControlSection(m_refreshPanel)
                     : new GridViewSection();
             }
         }

@@ -47,14 +47,18 @@ namespace FenraNix.WinSchedulers.Sections
                 return TimePart.Seconds;
             }
             // Switching unit keeps the numeric count but reinterprets it in the new unit, clamped
-            // to 24 hours or 60 minutes/seconds; e.g. 30 s becomes 30 m.
+            // to 24 hours or 60 minutes/seconds; e.g. 30 s becomes 30 m. Below the max the count
+            // setter's 1 ms extra keeps the new unit, so 1 s becomes 1 m rather than 60 s.
             set
             {
-                var count = TimeToRefreshPartCount;
+                var max = value == TimePart.Hours ? 24 : 60;
+                var count = Math.Min(TimeToRefreshPartCount, max);
                 TimeToRefresh = new TimeSpan(
-                    value == TimePart.Hours   ? Math.Min(count, 24) : 0,
-                    value == TimePart.Minutes ? Math.Min(count, 60) : 0,
-                    value == TimePart.Seconds ? Math.Min(count, 60) : 0
+                    0,
+                    value == TimePart.Hours   ? count : 0,
+                    value == TimePart.Minutes ? count : 0,
+                    value == TimePart.Seconds ? count : 0,
+                    count == max ? 0 : 1
                 );
             }
         }
@@ -250,7 +254,7 @@ namespace FenraNix.WinSchedulers.Sections
             }
             else if (e.ChangedButton == MouseButton.Right)
             {
-                if (TimerEnabled && m_timeTicksRectangle.Contains(m_mouseFirstDown))
+                if (TimerEnabled && m_timeTicksRectangle.Contains(e.GetPosition(this)))
                 {
                     TimeToRefreshPartCount--;
                 }
