@@ -30,6 +30,7 @@ namespace FenraNix.WinSchedulers.Example
             Content = grid;
 
             m_timeScheduler.DataSource = m_timeData;
+            m_timeScheduler.VisibleDateTimeInterval = new DateTimeInterval(DateTime.Today.AddDays(-7), DateTime.Today.AddDays(8));
             m_timeScheduler.TaskMoved += OnTimeTaskMoved;
 
             m_bucketScheduler.DataSource = m_bucketData;
