@@ -399,9 +399,11 @@ namespace FenraNix.WinSchedulers
         {
             using (new ObjectSuspender(this))
             {
-                // The bucket is never added to SelectedBuckets here. This method only scrolls.
+                // A null bucket changes nothing.
                 if (bucket == null)
                     return;
+
+                SelectedBucket = bucket;
 
                 ScrollToBucket(bucket);
             }
@@ -678,10 +680,10 @@ namespace FenraNix.WinSchedulers
                     var taskRatio = taskCalculatedSize > 0 ? taskCalculatedSize : taskContentSize;
                     var taskPosition = verticalBucketContent ? bottom - taskMargin : left;
 
-                    // Tasks share the space equally when filling is switched on or when neither
-                    // capacity nor consumption is known. Otherwise each task gets a size in
-                    // proportion to its consumption.
-                    var calculateTaskSizeDynamic = bucketContentFill || (double.IsNaN(totalCapacity) && double.IsNaN(totalConsumption));
+                    // Tasks share the space equally when filling is switched on or when
+                    // consumption is not known, whether or not capacity is. Otherwise each task
+                    // gets a size in proportion to its consumption.
+                    var calculateTaskSizeDynamic = bucketContentFill || double.IsNaN(totalConsumption);
                     // The larger of capacity and total consumption is the scale, so a bucket that
                     // is over capacity still fits inside its own bounds. A NaN capacity always
                     // falls back to consumption, since a comparison with NaN is false.
@@ -697,8 +699,9 @@ namespace FenraNix.WinSchedulers
                             : taskConsumptionDelegate(task.Data) / totalMax * taskRatio;
 
                         // Keeps tasks with zero or tiny consumption at least one unit in size, so
-                        // they can still be seen and hit-tested.
-                        if (taskSize < 1)
+                        // they can still be seen and hit-tested; when every consumption is zero
+                        // and there is no capacity, 0 / 0 gives NaN, which gets one unit too.
+                        if (taskSize < 1 || double.IsNaN(taskSize))
                             taskSize = 1;
 
                         if (verticalBucketContent)

@@ -152,7 +152,8 @@ namespace FenraNix.WinSchedulers.Sections
                 else
                     pos = (pos - MinimumOffset) / (MaximumOffset - MinimumOffset);
 
-                var scrollRange = vs - Size * 2;
+                // The track is the bar's own length between the two buttons, as the drag maps it.
+                var scrollRange = bounds.Height - Size * 2;
                 // The thumb length is proportional to the visible share of the extent but never
                 // shorter than one button length.
                 var scrollLength = M.Max(Size, scrollRange * (vs / es)); // X% of scroll range
