@@ -37,10 +37,9 @@ internal class DelegateComparer<T> : IComparer<T>, IComparer
     /// <returns>A signed number indicating the relative values of <paramref name="x"/> and <paramref name="y"/>.</returns>
     public int Compare(object x, object y)
     {
-        // A null or non-T x orders first, and x is tested before y, so two non-T values still give
-        // -1.
+        // A null or non-T value orders before a T; two of them are equal.
         if (x is not T)
-            return -1;
+            return y is not T ? 0 : -1;
         if (y is not T)
             return 1;
         return Compare((T)x, (T)y);

@@ -269,9 +269,12 @@ namespace FenraNix.WinSchedulers
 
                     if (value)
                     {
-                        if (columnHeaderVisible)
-                            ColumnHeaderSections.Add(new BucketSchedulerColumnHeaderSection { Size = 40 });
+                        // Header bands are typed by place, not content: coming back from the
+                        // horizontal layout, the side band showed columns and the top band rows,
+                        // so each goes to the other place, as below.
                         if (rowHeaderVisible)
+                            ColumnHeaderSections.Add(new BucketSchedulerColumnHeaderSection { Size = 40 });
+                        if (columnHeaderVisible)
                             RowHeaderSections.Add(new BucketSchedulerRowHeaderSection { Size = 120 });
                         if (columnSummaryVisible)
                             ColumnSummarySections.Add(new BucketSchedulerColumnSummaryHeaderSection { Size = 40, Visible = columnSummaryFlag });

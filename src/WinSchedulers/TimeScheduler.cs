@@ -641,7 +641,7 @@ namespace FenraNix.WinSchedulers
                     // An empty or inverted snapped task is widened to almost one scale part so it
                     // stays visible.
                     if (task.StartPosition >= task.EndPosition)
-                        task.EndPosition = task.EndPosition + (scalePart - 3);
+                        task.EndPosition = task.StartPosition + (scalePart - 3);
                 }
                 else
                 {

@@ -75,8 +75,8 @@ namespace FenraNix.WinSchedulers.Sections
                 }
             }
             // The count is clamped to 1..max. Below the max a 1 ms extra keeps the inferred unit
-            // stable, e.g. 60 m is exactly one hour and would not exceed TotalMinutes > 1
-            // otherwise; at the max it is dropped so 60 m reads as 1 h.
+            // stable, e.g. 1 m is exactly 60 s and would not exceed TotalMinutes > 1 otherwise;
+            // at the max it is dropped, so 60 m stays exactly one hour and still reads as 60 m.
             set
             {
                 var part = TimeToRefreshPart;
