@@ -56,9 +56,9 @@ internal static class DateTimeExtensions
 
         return new DateTime(ticks);
     }
-    public static DateTime RoundTo(this DateTime dt, DateTimePart dataTimePart)
+    public static DateTime RoundTo(this DateTime dt, DateTimePart dateTimePart)
     {
-        switch (dataTimePart)
+        switch (dateTimePart)
         {
             case DateTimePart.Year:
                 return new DateTime(dt.Year, 1, 1, 0, 0, 0, dt.Kind);
@@ -69,16 +69,16 @@ internal static class DateTimeExtensions
                 // DayOfWeek-1; Wednesday (3) goes back two.
                 return dt.DayOfWeek == DayOfWeek.Sunday ? new DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0, dt.Kind).AddDays(-6) : new DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0, dt.Kind).AddDays(1 - (int)dt.DayOfWeek);
             case DateTimePart.Day:
-                // A day is 864,000,000,000 ticks of 100 ns, and truncating the ticks keeps Kind.
-                return new DateTime(dt.Ticks - dt.Ticks % 864000000000, dt.Kind);
+                // Truncating the ticks keeps Kind.
+                return new DateTime(dt.Ticks - dt.Ticks % TimeSpan.TicksPerDay, dt.Kind);
             case DateTimePart.Hour:
-                return new DateTime(dt.Ticks - dt.Ticks % 36000000000, dt.Kind);
+                return new DateTime(dt.Ticks - dt.Ticks % TimeSpan.TicksPerHour, dt.Kind);
             case DateTimePart.Minute:
-                return new DateTime(dt.Ticks - dt.Ticks % 600000000, dt.Kind);
+                return new DateTime(dt.Ticks - dt.Ticks % TimeSpan.TicksPerMinute, dt.Kind);
             case DateTimePart.Second:
-                return new DateTime(dt.Ticks - dt.Ticks % 10000000, dt.Kind);
+                return new DateTime(dt.Ticks - dt.Ticks % TimeSpan.TicksPerSecond, dt.Kind);
             case DateTimePart.Millisecond:
-                return new DateTime(dt.Ticks - dt.Ticks % 10000, dt.Kind);
+                return new DateTime(dt.Ticks - dt.Ticks % TimeSpan.TicksPerMillisecond, dt.Kind);
             default:
                 throw new NotSupportedException();
         }

@@ -1,5 +1,4 @@
 using System;
-using M = System.Math;
 using FenraNix.Utils;
 using FenraNix.WinSchedulers.Drawing;
 

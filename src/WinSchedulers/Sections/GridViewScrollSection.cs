@@ -5,7 +5,6 @@ using FenraNix.Utils;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Input;
-using M = System.Math;
 
 namespace FenraNix.WinSchedulers.Sections
 {
@@ -156,7 +155,7 @@ namespace FenraNix.WinSchedulers.Sections
                 var scrollRange = bounds.Height - Size * 2;
                 // The thumb length is proportional to the visible share of the extent but never
                 // shorter than one button length.
-                var scrollLength = M.Max(Size, scrollRange * (vs / es)); // X% of scroll range
+                var scrollLength = Math.Max(Size, scrollRange * (vs / es)); // X% of scroll range
 
                 scrollRange -= scrollLength;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using FenraNix.Utils;
 using FenraNix.WinSchedulers.Drawing;
-using M = System.Math;
 
 namespace FenraNix.WinSchedulers.Sections
 {
