@@ -47,7 +47,7 @@ namespace FenraNix.WinSchedulers
 
         #region Text
 
-        public void DrawText(string text, Color color, Rect rect, AlignmentX horizontalAlignment = AlignmentX.Left, AlignmentY verticAlignment = AlignmentY.Top)
+        public void DrawText(string text, Color color, Rect rect, AlignmentX horizontalAlignment = AlignmentX.Left, AlignmentY verticalAlignment = AlignmentY.Top)
         {
             // Text is truncated to the number of 5x14 character cells inside a 2-pixel margin. For
             // example, a rect of 104x32 gives (100/5) * (28/14) = 40 characters.
@@ -71,9 +71,9 @@ namespace FenraNix.WinSchedulers
             else
                 x = rect.Left + rect.Width - ft.Width;
 
-            if (verticAlignment == AlignmentY.Top)
+            if (verticalAlignment == AlignmentY.Top)
                 y = rect.Top;
-            else if (verticAlignment == AlignmentY.Center)
+            else if (verticalAlignment == AlignmentY.Center)
                 y = rect.Top + (rect.Height - ft.Height) / 2;
             else
                 y = rect.Top + rect.Height - ft.Height;
@@ -93,7 +93,7 @@ namespace FenraNix.WinSchedulers
         /// Aligns the text around a point: Center and Right (or Center and Bottom) shift it back by
         /// half or all of its measured size. This overload does not check the size.
         /// </summary>
-        public void DrawText(string text, Color color, Point point, AlignmentX alignment, AlignmentY vertiacalAlignment)
+        public void DrawText(string text, Color color, Point point, AlignmentX alignment, AlignmentY verticalAlignment)
         {
             if (string.IsNullOrWhiteSpace(text))
                 return;
@@ -107,9 +107,9 @@ namespace FenraNix.WinSchedulers
                 x -= ft.Width;
 
             var y = point.Y;
-            if (vertiacalAlignment == AlignmentY.Center)
+            if (verticalAlignment == AlignmentY.Center)
                 y -= ft.Height / 2;
-            else if (vertiacalAlignment == AlignmentY.Bottom)
+            else if (verticalAlignment == AlignmentY.Bottom)
                 y -= ft.Height;
 
             Dc.DrawText(ft, new Point(x, y));

@@ -484,7 +484,7 @@ namespace FenraNix.WinSchedulers
             var timeStart = DateTime.MinValue;
             var timeEnd = DateTime.MinValue;
 
-            View.NowPossition = scroller.DateTimeToPositionOnScreen(DateTime.Now);
+            View.NowPosition = scroller.DateTimeToPositionOnScreen(DateTime.Now);
             Func<DateTime, string> ScaleSectionTextProvider = null;
             Func<DateTime, string> ScaleLineTextProvider = null;
             var scaleSectionPart = DateTimePart.Day;
@@ -537,22 +537,22 @@ namespace FenraNix.WinSchedulers
             {
                 for (var dateTime = viewport.Start.RoundTo(scaleLinePart); dateTime < viewport.End; dateTime = dateTime.SafeAdd(scaleLinePart, scaleLinePartCount))
                 {
-                    var possition = scroller.DateTimeToPositionOnScreen(dateTime);
+                    var position = scroller.DateTimeToPositionOnScreen(dateTime);
                     // In horizontal layout lines closer than 50 pixels are skipped so labels do
                     // not overlap; a line at the very top edge with no scroll offset is skipped as
                     // it would sit on the border.
                     if (View.TimeScaleLines.Count > 0)
                     {
-                        if (!vertical && (possition - View.TimeScaleLines[View.TimeScaleLines.Count - 1].Possition) < 50)
+                        if (!vertical && (position - View.TimeScaleLines[View.TimeScaleLines.Count - 1].Position) < 50)
                             continue;
                     }
-                    else if (possition == 0 && scroller.Offset == 0)
+                    else if (position == 0 && scroller.Offset == 0)
                         continue;
 
                     var line = new TimeScaleLine
                     {
                         DateTime = dateTime,
-                        Possition = possition,
+                        Position = position,
                         Title = ScaleLineTextProvider(dateTime)
                     };
                     View.TimeScaleLines.Add(line);
@@ -588,24 +588,24 @@ namespace FenraNix.WinSchedulers
                     // The last line of a section is dropped when it is closer than 20 (vertical)
                     // or 40 (horizontal) pixels to the section end, so it does not crowd the next
                     // section's first line.
-                    var lasteDateTime = endDateTime.Add(scaleLinePart, -scaleLinePartCount);
-                    if ((endPosition - scroller.DateTimeToPositionOnScreen(lasteDateTime)) < (vertical ? 20 : 40))
-                        lasteDateTime = lasteDateTime.Add(scaleLinePart, -scaleLinePartCount);
+                    var lastDateTime = endDateTime.Add(scaleLinePart, -scaleLinePartCount);
+                    if ((endPosition - scroller.DateTimeToPositionOnScreen(lastDateTime)) < (vertical ? 20 : 40))
+                        lastDateTime = lastDateTime.Add(scaleLinePart, -scaleLinePartCount);
                     var d = dateTime;
-                    while (d <= lasteDateTime)
+                    while (d <= lastDateTime)
                     {
-                        var possition = scroller.DateTimeToPositionOnScreen(d);
+                        var position = scroller.DateTimeToPositionOnScreen(d);
 
                         // Stops 40 pixels past the visible area; later lines cannot be seen.
-                        if (possition > orientation.GetBottom(bounds) + 40)
+                        if (position > orientation.GetBottom(bounds) + 40)
                             break;
 
-                        if (vertical || View.TimeScaleLines.Count <= 0 || (possition - View.TimeScaleLines[View.TimeScaleLines.Count - 1].Possition) >= 40)
+                        if (vertical || View.TimeScaleLines.Count <= 0 || (position - View.TimeScaleLines[View.TimeScaleLines.Count - 1].Position) >= 40)
                         {
                             var line = new TimeScaleLine
                             {
                                 DateTime = d,
-                                Possition = possition,
+                                Position = position,
                                 Title = ScaleLineTextProvider(d)
                             };
                             View.TimeScaleLines.Add(line);
@@ -808,15 +808,15 @@ namespace FenraNix.WinSchedulers
 
                 // The name is reversed: true means no fixed minimum is set, so the range is taken
                 // from the visible points.
-                var hasMinValue = !graph.Grap.ScaleMinValue.HasValue;
-                var visibleMinValue = graph.Grap.ScaleMinValue.GetValueOrDefault();
-                var visibleMaxValue = graph.Grap.ScaleMaxValue.GetValueOrDefault();
-                var possitionInit = true;
+                var hasMinValue = !graph.Graph.ScaleMinValue.HasValue;
+                var visibleMinValue = graph.Graph.ScaleMinValue.GetValueOrDefault();
+                var visibleMaxValue = graph.Graph.ScaleMaxValue.GetValueOrDefault();
+                var positionInit = true;
                 var maxTimePos = orientation.GetBottom(bounds);
                 var count = 0;
                 var visibleCount = 0;
 
-                foreach (var point in graph.Grap.Points)
+                foreach (var point in graph.Graph.Points)
                 {
                     point.DateTimePosition = scroller.DateTimeToPositionOnScreen(point.DateTime);
                     // Points before the screen are counted, and the last of them is kept as the
@@ -829,21 +829,21 @@ namespace FenraNix.WinSchedulers
 
                     if (hasMinValue)
                     {
-                        if (possitionInit)
+                        if (positionInit)
                         {
                             if (count > 0)
                             {
                                 count--;
                                 visibleCount++;
-                                visibleMinValue = Math.Min(visibleMinValue, graph.Grap.Points[count].Value);
-                                visibleMaxValue = graph.Grap.Points[count].Value;
+                                visibleMinValue = Math.Min(visibleMinValue, graph.Graph.Points[count].Value);
+                                visibleMaxValue = graph.Graph.Points[count].Value;
                             }
                             else
                             {
                                 visibleMinValue = Math.Min(visibleMinValue, point.Value);
                                 visibleMaxValue = point.Value;
                             }
-                            possitionInit = false;
+                            positionInit = false;
                         }
 
                         if (point.Value < visibleMinValue)
@@ -851,14 +851,14 @@ namespace FenraNix.WinSchedulers
                         else if (point.Value > visibleMaxValue)
                             visibleMaxValue = point.Value;
                     }
-                    else if (possitionInit)
+                    else if (positionInit)
                     {
                         if (count > 0)
                         {
                             count--;
                             visibleCount++;
                         }
-                        possitionInit = false;
+                        positionInit = false;
                     }
 
                     visibleCount++;
@@ -944,13 +944,13 @@ namespace FenraNix.WinSchedulers
 
                 marker.Visible = View.Interval.Contains(marker.DateTime);
                 if (marker.Visible)
-                    marker.DateTimePossition = scroller.DateTimeToPositionOnScreen(marker.DateTime);
+                    marker.DateTimePosition = scroller.DateTimeToPositionOnScreen(marker.DateTime);
             }
 
             foreach (var marker in View.IntervalMarkers)
             {
                 marker.Visible = View.Interval.IntersectsWith(marker.Interval);
-                marker.StarIntervalPosition = scroller.DateTimeToPositionOnScreen(marker.Interval.Start);
+                marker.StartIntervalPosition = scroller.DateTimeToPositionOnScreen(marker.Interval.Start);
                 marker.EndIntervalPosition = scroller.DateTimeToPositionOnScreen(marker.Interval.End);
             }
         }
@@ -1166,10 +1166,10 @@ namespace FenraNix.WinSchedulers
                     else
                     {
                         var resource = GetResourceAtPoint(p);
-                        var offsetPossition = VerticalTimeLine
+                        var offsetPosition = VerticalTimeLine
                             ? (p.Y - ContentSection.Bounds.Y)
                             : (p.X - ContentSection.Bounds.X);
-                        var dateTime = TimeScroller.PositionOnScreenToDateTime(offsetPossition);
+                        var dateTime = TimeScroller.PositionOnScreenToDateTime(offsetPosition);
 
                         if (resource != null)
                             TimeClick?.Invoke(this, new TimeSchedulerEventArgs(resource, dateTime));

@@ -49,7 +49,7 @@ namespace FenraNix.WinSchedulers
         public IEnumerable<object> SelectedTasks { get; }
 
         internal Dictionary<object, TimeTask> Tasks { get; } = new Dictionary<object, TimeTask>();
-        internal double NowPossition { get; set; }
+        internal double NowPosition { get; set; }
         internal IList<TimeScaleLine> TimeScaleLines { get; } = new List<TimeScaleLine>();
         internal ICollection<TimeScaleSection> TimeScaleSections { get; } = new List<TimeScaleSection>();
         internal IList<TimeConnection> Connections { get; } = new List<TimeConnection>();

@@ -91,14 +91,14 @@ namespace FenraNix.WinSchedulers
     /// </summary>
     internal class TimeGraph
     {
-        public TimeGraph(object resource, TimeSchedulerGraph grap)
+        public TimeGraph(object resource, TimeSchedulerGraph graph)
         {
             Resource = resource;
-            Grap = grap;
+            Graph = graph;
         }
 
         public object Resource { get; }
-        public TimeSchedulerGraph Grap { get; }
+        public TimeSchedulerGraph Graph { get; }
         public bool Visible { get; set; }
         public double VisibleMinValue { get; set; }
         public double VisibleMaxValue { get; set; }
@@ -124,7 +124,7 @@ namespace FenraNix.WinSchedulers
         public bool Visible { get; set; }
         public int StartShift { get; set; }
         public int EndShift { get; set; }
-        public double DateTimePossition { get; set; }
+        public double DateTimePosition { get; set; }
     }
 
     /// <summary>
@@ -139,7 +139,7 @@ namespace FenraNix.WinSchedulers
 
         public TimeSchedulerInterval Interval { get; }
         public bool Visible { get; set; }
-        public double StarIntervalPosition { get; set; }
+        public double StartIntervalPosition { get; set; }
         public double EndIntervalPosition { get; set; }
     }
 
@@ -149,7 +149,7 @@ namespace FenraNix.WinSchedulers
     internal class TimeScaleLine
     {
         public DateTime DateTime { get; set; }
-        public double Possition { get; set; }
+        public double Position { get; set; }
         public string Title { get; set; }
     }
 

@@ -64,7 +64,7 @@ namespace FenraNix.WinSchedulers.Sections
             }
         }
 
-        protected internal sealed override double GetCurrentPossition(double avaliableSize)
+        protected internal sealed override double GetCurrentPossition(double availableSize)
         {
             if (HeaderCount == 0)
                 return 0;

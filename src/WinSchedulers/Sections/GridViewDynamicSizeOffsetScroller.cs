@@ -45,7 +45,7 @@ namespace FenraNix.WinSchedulers.Sections
             }
         }
 
-        protected internal sealed override double GetCurrentPossition(double avaliableSize)
+        protected internal sealed override double GetCurrentPossition(double availableSize)
         {
             var count = HeaderCount;
 

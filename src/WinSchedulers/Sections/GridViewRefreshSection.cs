@@ -132,7 +132,7 @@ namespace FenraNix.WinSchedulers.Sections
                     }
                     else
                     {
-                        TimeEclised = new TimeSpan();
+                        TimeElapsed = new TimeSpan();
 
                         m_dispatcherTimer = new DispatcherTimer();
                         // Elapsed time does not advance while the left button is held, so the
@@ -140,11 +140,11 @@ namespace FenraNix.WinSchedulers.Sections
                         m_dispatcherTimer.Tick += (s, e) =>
                         {
                             if (Mouse.LeftButton != MouseButtonState.Pressed)
-                                TimeEclised += m_dispatcherTimer.Interval;
+                                TimeElapsed += m_dispatcherTimer.Interval;
 
-                            if (TimeEclised >= TimeToRefresh)
+                            if (TimeElapsed >= TimeToRefresh)
                             {
-                                TimeEclised = new TimeSpan();
+                                TimeElapsed = new TimeSpan();
                                 RefreshTimeScheduler(false);
                             }
 
@@ -160,7 +160,7 @@ namespace FenraNix.WinSchedulers.Sections
                 }
             }
         }
-        private TimeSpan TimeEclised { get; set; }
+        private TimeSpan TimeElapsed { get; set; }
         private TimeSpan TimeToRefresh
         {
             get { return m_autoRefreshGridView.AutoRefresh; }
@@ -170,7 +170,7 @@ namespace FenraNix.WinSchedulers.Sections
                 if (m_autoRefreshGridView.AutoRefresh != value)
                 {
                     m_autoRefreshGridView.AutoRefresh = value;
-                    TimeEclised = new TimeSpan();
+                    TimeElapsed = new TimeSpan();
                     InvalidateVisual();
                 }
             }
@@ -179,7 +179,7 @@ namespace FenraNix.WinSchedulers.Sections
         private void OnClickRefresh()
         {
             RefreshTimeScheduler(true);
-            TimeEclised = new TimeSpan();
+            TimeElapsed = new TimeSpan();
         }
         private void OnClickEnabled()
         {
@@ -320,7 +320,7 @@ namespace FenraNix.WinSchedulers.Sections
         {
             var gridView = (GridViewControl)m_autoRefreshGridView;
             var timerEnabled = TimerEnabled;
-            var gdiCache = gridView.DrawingCache;
+            var drawingCache = gridView.DrawingCache;
 
             // Bounds
             var bounds = new Rect(0, 0, ActualWidth, ActualHeight);
@@ -330,10 +330,10 @@ namespace FenraNix.WinSchedulers.Sections
 
             if (timerEnabled)
             {
-                // Draw eclaised time
-                var heightPercent = (double)Math.Min(TimeEclised.Ticks, TimeToRefresh.Ticks) / TimeToRefresh.Ticks;
+                // Draw elapsed time
+                var heightPercent = (double)Math.Min(TimeElapsed.Ticks, TimeToRefresh.Ticks) / TimeToRefresh.Ticks;
                 var fillRectangle = new Rect(0, (1 - heightPercent) * bounds.Height, bounds.Width, heightPercent * bounds.Height);
-                drawingContext.DrawRectangle(gdiCache.GetSolidBrush(gridView.ViewStyle.CellFocusedBackgroundColor), null, fillRectangle);
+                drawingContext.DrawRectangle(drawingCache.GetSolidBrush(gridView.ViewStyle.CellFocusedBackgroundColor), null, fillRectangle);
             }
 
             // Time
@@ -344,7 +344,7 @@ namespace FenraNix.WinSchedulers.Sections
             var countFactor = (double)TimeToRefreshPartCount / TimeToRefreshPartCountMax;
             var height = 0.0;
 
-            m_timeTicksRectangle = drawingContext.DrawText(gdiCache, countSymbol, gridView.ViewStyle.FontColor, bounds, AlignmentX.Center, AlignmentY.Top);
+            m_timeTicksRectangle = drawingContext.DrawText(drawingCache, countSymbol, gridView.ViewStyle.FontColor, bounds, AlignmentX.Center, AlignmentY.Top);
             m_timeTicksRectangle.X = 0;
             m_timeTicksRectangle.Width = bounds.Width;
             // Hit area spans the full width and 2 extra pixels to cover the tick bar drawn beneath
@@ -365,7 +365,7 @@ namespace FenraNix.WinSchedulers.Sections
 
                 // Part
                 var partBounds = new Rect(0, height - 1, bounds.Width, bounds.Height - height);
-                m_timePartRectangle = drawingContext.DrawText(gdiCache, partSymbol, gridView.ViewStyle.FontColor, partBounds, AlignmentX.Center, AlignmentY.Top);
+                m_timePartRectangle = drawingContext.DrawText(drawingCache, partSymbol, gridView.ViewStyle.FontColor, partBounds, AlignmentX.Center, AlignmentY.Top);
                 m_timePartRectangle.X = 0;
                 m_timePartRectangle.Width = bounds.Width;
                 height += m_timePartRectangle.Height;

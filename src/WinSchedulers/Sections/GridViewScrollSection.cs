@@ -102,12 +102,12 @@ namespace FenraNix.WinSchedulers.Sections
             context.Dc.DrawRectangle(brushBackground, null, context.Bounds);
 
             // Increase button
-            var pathIncreace = GetButtonGeometry(true, GetButton(ButtonType.IncreaseButton, context.Bounds));
-            context.Dc.DrawGeometry(brushScroll, null, pathIncreace);
+            var pathIncrease = GetButtonGeometry(true, GetButton(ButtonType.IncreaseButton, context.Bounds));
+            context.Dc.DrawGeometry(brushScroll, null, pathIncrease);
 
-            // Dncrease button
-            var pathDecreace = GetButtonGeometry(false, GetButton(ButtonType.DecreaseButton, context.Bounds));
-            context.Dc.DrawGeometry(brushScroll, null, pathDecreace);
+            // Decrease button
+            var pathDecrease = GetButtonGeometry(false, GetButton(ButtonType.DecreaseButton, context.Bounds));
+            context.Dc.DrawGeometry(brushScroll, null, pathDecrease);
 
             // Scroll bar
             var rectBarButton = GetButton(ButtonType.BarButton, context.Bounds);
@@ -313,7 +313,7 @@ namespace FenraNix.WinSchedulers.Sections
             // scrolls while the cursor is still over the pressed button.
             if (Mouse.LeftButton == MouseButtonState.Pressed)
             {
-                // Checj mouse possition
+                // Check mouse position
                 if (GetButton(m_mouseDownButton, Bounds).Contains(Mouse.GetPosition(GridView)))
                 {
                     var sign = m_mouseDownButton == ButtonType.IncreaseButton ? 1 : -1;

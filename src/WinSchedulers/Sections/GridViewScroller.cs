@@ -17,7 +17,7 @@ namespace FenraNix.WinSchedulers.Sections
         public abstract void Scroll(double shift);
         public abstract void ScrollTo(long index, Alignment alignment);
 
-        protected internal abstract double GetCurrentPossition(double avaliableSize);
+        protected internal abstract double GetCurrentPossition(double availableSize);
 
         #endregion
 
@@ -52,14 +52,14 @@ namespace FenraNix.WinSchedulers.Sections
         /// Builds the headers that cover the available size, starting at the current fractional
         /// position and extending forwards, then backwards if the end is reached.
         /// </summary>
-        internal GridViewHeader[] Arrange(double avaliableSize)
+        internal GridViewHeader[] Arrange(double availableSize)
         {
             // Calculate included headers
             var headerCount = HeaderCount;
             if (headerCount <= 0)
                 return new GridViewHeader[0];
 
-            var startPos = DataHelper.ValueToRange(GetCurrentPossition(avaliableSize), 0, headerCount);
+            var startPos = DataHelper.ValueToRange(GetCurrentPossition(availableSize), 0, headerCount);
             var rowIndex = 0L;
             var shift = 0.0;
 
@@ -84,39 +84,39 @@ namespace FenraNix.WinSchedulers.Sections
             // The shift becomes the negative pixel offset of the first header, truncated to whole
             // pixels.
             shift = (long)(shift * -size);
-            avaliableSize -= size + shift;
+            availableSize -= size + shift;
 
             // Forward
-            for (var rowIndexForward = headerSize.Count + rowIndex; avaliableSize > 0 && rowIndexForward < headerCount; rowIndexForward++)
+            for (var rowIndexForward = headerSize.Count + rowIndex; availableSize > 0 && rowIndexForward < headerCount; rowIndexForward++)
             {
                 size = GetHeaderSize(rowIndexForward);
 
                 headerSize.Add(size);
-                avaliableSize -= size;
+                availableSize -= size;
             }
 
             // Back
-            if (avaliableSize > 0)
+            if (availableSize > 0)
             {
                 // With space left after the last header, the hidden part of the first header is
                 // shown again before earlier headers are added.
-                avaliableSize += shift;
+                availableSize += shift;
                 shift = 0;
             }
 
-            if (avaliableSize > 0)
+            if (availableSize > 0)
             {
-                while (avaliableSize > 0 && rowIndex - 1 >= 0)
+                while (availableSize > 0 && rowIndex - 1 >= 0)
                 {
                     size = GetHeaderSize(--rowIndex);
                     headerSize.Insert(0, size);
-                    avaliableSize -= size;
+                    availableSize -= size;
                 }
 
                 // A negative remainder means the added headers overshoot; the first is shifted up
                 // by that amount so the last ends at the edge.
-                if (avaliableSize < 0)
-                    shift = avaliableSize;
+                if (availableSize < 0)
+                    shift = availableSize;
             }
 
             // Header

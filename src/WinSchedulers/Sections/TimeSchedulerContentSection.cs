@@ -38,7 +38,7 @@ namespace FenraNix.WinSchedulers.Sections
             // Interval markers
             var intervalMarkerBrush = cache.GetSolidBrush(style.CellFocusedBackgroundColor);
             foreach (var marker in view.IntervalMarkers.Where(x => x.Visible))
-                FillVisiblePart(dc, intervalMarkerBrush, context.Bounds, transform.ToRect(area.Left, marker.StarIntervalPosition, area.Width, marker.EndIntervalPosition - marker.StarIntervalPosition));
+                FillVisiblePart(dc, intervalMarkerBrush, context.Bounds, transform.ToRect(area.Left, marker.StartIntervalPosition, area.Width, marker.EndIntervalPosition - marker.StartIntervalPosition));
 
             // Work times of resources that are not visible keep empty bounds.
             var workTimeBrush = cache.GetSolidBrush(style.WorkTimeBackgroundColor);
@@ -48,7 +48,7 @@ namespace FenraNix.WinSchedulers.Sections
             // Scale lines
             var scaleLinePen = cache.GetSimplePen(style.GridBorderColor);
             foreach (var line in view.TimeScaleLines)
-                DrawTimeLine(dc, transform, scaleLinePen, area, area.Left, area.Right, line.Possition);
+                DrawTimeLine(dc, transform, scaleLinePen, area, area.Left, area.Right, line.Position);
 
             // Resource separators, at the far edge of each resource
             var resourceHeaders = context.Window.GetHeaders(vertical ? Orientation.Vertical : Orientation.Horizontal).ToList();
@@ -81,11 +81,11 @@ namespace FenraNix.WinSchedulers.Sections
             {
                 var start = marker.Resource == null ? area.Left : marker.StartShift;
                 var end = marker.Resource == null ? area.Right : marker.EndShift;
-                DrawTimeLine(dc, transform, markerPen, area, start, end, marker.DateTimePossition);
+                DrawTimeLine(dc, transform, markerPen, area, start, end, marker.DateTimePosition);
             }
 
             // Now line
-            DrawTimeLine(dc, transform, cache.GetSimplePen(style.NowLineColor), area, area.Left, area.Right, view.NowPossition);
+            DrawTimeLine(dc, transform, cache.GetSimplePen(style.NowLineColor), area, area.Left, area.Right, view.NowPosition);
         }
 
         /// <summary>
@@ -185,9 +185,9 @@ namespace FenraNix.WinSchedulers.Sections
         /// </summary>
         private static void DrawGraph(GridViewDrawingContext context, IOrientationTransform transform, bool vertical, TimeGraph graph, double laneStart, double laneSize)
         {
-            var points = graph.Grap.Points;
-            var step = graph.Grap.GraphType != TimeSchedulerGraphType.Line;
-            var fill = graph.Grap.GraphType == TimeSchedulerGraphType.StepWithFill;
+            var points = graph.Graph.Points;
+            var step = graph.Graph.GraphType != TimeSchedulerGraphType.Line;
+            var fill = graph.Graph.GraphType == TimeSchedulerGraphType.StepWithFill;
             var baseLine = vertical ? laneStart : laneStart + laneSize;
             var direction = vertical ? 1 : -1;
             var range = graph.ScaleMaxValue - graph.ScaleMinValue;
@@ -224,7 +224,7 @@ namespace FenraNix.WinSchedulers.Sections
             }
             geometry.Freeze();
 
-            var color = graph.Grap.Color;
+            var color = graph.Graph.Color;
             var brush = fill ? context.Cache.GetSolidBrush(Color.FromArgb(64, color.R, color.G, color.B)) : null;
             context.Dc.DrawGeometry(brush, context.Cache.GetSimplePen(color), geometry);
         }

@@ -55,8 +55,8 @@ namespace FenraNix.WinSchedulers.Sections
             var lines = view.TimeScaleLines;
             for (var i = 0; i < lines.Count; i++)
             {
-                var position = lines[i].Possition;
-                var next = i + 1 < lines.Count ? lines[i + 1].Possition : area.Bottom;
+                var position = lines[i].Position;
+                var next = i + 1 < lines.Count ? lines[i + 1].Position : area.Bottom;
 
                 dc.DrawLine(pen, transform.ToPoint(split, position), transform.ToPoint(area.Right, position));
                 if (next - position > 2)
