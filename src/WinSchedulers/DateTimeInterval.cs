@@ -63,10 +63,10 @@ namespace FenraNix.WinSchedulers
             // do not intersect, though Intersect still returns the zero-length interval at 10.
             return interval.End > Start && interval.Start < End;
         }
-        public DateTimeInterval Intersect(DateTimeInterval dt)
+        public DateTimeInterval Intersect(DateTimeInterval interval)
         {
-            var start = Math.Max(Start.Ticks, dt.Start.Ticks);
-            var end = Math.Min(End.Ticks, dt.End.Ticks);
+            var start = Math.Max(Start.Ticks, interval.Start.Ticks);
+            var end = Math.Min(End.Ticks, interval.End.Ticks);
 
             // Ticks are rebuilt with DateTimeKind.Unspecified, so the result loses the Kind of the
             // inputs; disjoint inputs give Empty.
