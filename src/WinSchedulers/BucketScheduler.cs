@@ -540,26 +540,26 @@ namespace FenraNix.WinSchedulers
 
         private GridViewHeader GetRowOrColumnHeaderAtPointInner(Point point, bool isRow)
         {
-            var allHeadersSection = isRow ? RowHeaderSections : ColumnHeaderSections;
-            if (allHeadersSection == null)
+            var headerSections = isRow ? RowHeaderSections : ColumnHeaderSections;
+            if (headerSections == null)
                 return null;
 
-            var headerSection = allHeadersSection.FirstOrDefault(x => x.Bounds.Contains(point));
+            var headerSection = headerSections.FirstOrDefault(x => x.Bounds.Contains(point));
             if (headerSection == null)
                 return null;
 
-            var view = Window;
+            var window = Window;
             // Header bounds are relative to their section, so the point is made local before
             // testing.
             point.Offset(-headerSection.Bounds.Left, -headerSection.Bounds.Top);
-            return view
+            return window
                 .GetHeaders(headerSection)
                 .FirstOrDefault(x => x.GetBounds(headerSection).Contains(point));
         }
 
         #endregion
 
-        #region TimeScheduler
+        #region GridViewControl
 
         protected override void PrepareHeaders()
         {
@@ -570,11 +570,11 @@ namespace FenraNix.WinSchedulers
         {
             // The rows and columns of the base window depend on orientation. With _verticalRow,
             // rows lie along the window's rows, otherwise along its columns.
-            var v = _verticalRow ? view.Rows : view.Columns;
-            var rows = v.ToDictionary(x => x.Data);
+            var rowHeaders = _verticalRow ? view.Rows : view.Columns;
+            var rows = rowHeaders.ToDictionary(x => x.Data);
 
-            var h = _verticalRow ? view.Columns : view.Rows;
-            var columns = h.ToDictionary(x => x.Data);
+            var columnHeaders = _verticalRow ? view.Columns : view.Rows;
+            var columns = columnHeaders.ToDictionary(x => x.Data);
 
             var transform = _verticalRow ? OrientationTransform.None : OrientationTransform.SwitchAxises;
 
@@ -589,7 +589,7 @@ namespace FenraNix.WinSchedulers
                 return;
             // With no visible rows or columns there is nothing to lay out. The view stays empty
             // apart from its construction.
-            if (v.Count == 0 || h.Count == 0)
+            if (rowHeaders.Count == 0 || columnHeaders.Count == 0)
                 return;
             var bucketDescriptor = dataSource.BucketDescriptor;
             var bucketCapacityDelegate = bucketDescriptor.CapacityDelegate;
@@ -1181,22 +1181,22 @@ namespace FenraNix.WinSchedulers
                 }
             }
 
-            public MovingTaskInfo(BucketScheduler TimeScheduler, BucketTask task, Point point)
+            public MovingTaskInfo(BucketScheduler control, BucketTask task, Point point)
             {
-                m_control = TimeScheduler;
+                m_control = control;
 
                 Element = task.Data;
                 Bucket = task.Bucket;
                 // Offsets are taken in row/column terms: X runs along columns when rows are
                 // vertical, otherwise the axes are swapped.
-                OffsetX = m_control._verticalRow ? point.X - TimeScheduler.ContentSection.Bounds.X - task.Bounds.Left : point.Y - TimeScheduler.ContentSection.Bounds.Y - task.Bounds.Top;
-                OffsetY = m_control._verticalRow ? point.Y - TimeScheduler.ContentSection.Bounds.Y - task.Bounds.Top : point.X - TimeScheduler.ContentSection.Bounds.X - task.Bounds.Left;
+                OffsetX = m_control._verticalRow ? point.X - control.ContentSection.Bounds.X - task.Bounds.Left : point.Y - control.ContentSection.Bounds.Y - task.Bounds.Top;
+                OffsetY = m_control._verticalRow ? point.Y - control.ContentSection.Bounds.Y - task.Bounds.Top : point.X - control.ContentSection.Bounds.X - task.Bounds.Left;
                 StartDateTime = DateTime.Now;
             }
 
             public bool SetNewInfo(Point point)
             {
-                var holdElement = Bucket;
+                var oldBucket = Bucket;
 
                 // The point is in control coordinates. Outside a bucket the current target stays
                 // and no change is reported.
@@ -1206,7 +1206,7 @@ namespace FenraNix.WinSchedulers
 
                 Bucket = bucket?.Data ?? Bucket;
 
-                return !Equals(holdElement, Bucket);
+                return !Equals(oldBucket, Bucket);
             }
         }
 
