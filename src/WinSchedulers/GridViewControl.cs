@@ -47,7 +47,7 @@ namespace FenraNix.WinSchedulers
         private static long s_nextEvaluationTime;
 
         #endregion
-        #region Mew
+        #region Scrollers
 
         protected internal abstract GridViewScroller HorizontalScroller { get; }
         protected internal abstract GridViewScroller VerticalScroller { get; }

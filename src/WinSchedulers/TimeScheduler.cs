@@ -141,8 +141,8 @@ namespace FenraNix.WinSchedulers
         /// Time and resource scrollers change axis with the orientation; the time axis is vertical
         /// when VerticalTimeLine is true.
         /// </summary>
-        protected internal override GridViewScroller VerticalScroller => VerticalTimeLine ? (GridViewScroller)TimeScroller : ResourceScroller;
-        protected internal override GridViewScroller HorizontalScroller => VerticalTimeLine ? (GridViewScroller)ResourceScroller : TimeScroller;
+        protected internal override GridViewScroller VerticalScroller => VerticalTimeLine ? TimeScroller : ResourceScroller;
+        protected internal override GridViewScroller HorizontalScroller => VerticalTimeLine ? ResourceScroller : TimeScroller;
 
         public bool VerticalTimeLine
         {
@@ -158,11 +158,11 @@ namespace FenraNix.WinSchedulers
                     // Records which header and scrollbar sections existed before they are cleared,
                     // so the same set is rebuilt on the swapped axes with sizes for the new
                     // layout.
-                    var columnTime = RowHeaderSections.OfType<Sections.TimeSchedulerTimeHeaderSection>().Any() || ColumnHeaderSections.OfType<Sections.TimeSchedulerTimeHeaderSection>().Any();
-                    var columnResource = RowHeaderSections.OfType<Sections.TimeSchedulerHeaderSection>().Any() || ColumnHeaderSections.OfType<Sections.TimeSchedulerHeaderSection>().Any();
+                    var hasTimeHeader = RowHeaderSections.OfType<Sections.TimeSchedulerTimeHeaderSection>().Any() || ColumnHeaderSections.OfType<Sections.TimeSchedulerTimeHeaderSection>().Any();
+                    var hasResourceHeader = RowHeaderSections.OfType<Sections.TimeSchedulerHeaderSection>().Any() || ColumnHeaderSections.OfType<Sections.TimeSchedulerHeaderSection>().Any();
 
-                    var rowTime = RowSummarySections.OfType<GridViewScrollSection>().Any(x => x.Scroller == TimeScroller) || ColumnSummarySections.OfType<GridViewScrollSection>().Any(x => x.Scroller == TimeScroller);
-                    var rowResource = RowSummarySections.OfType<GridViewScrollSection>().Any(x => x.Scroller == ResourceScroller) || ColumnSummarySections.OfType<GridViewScrollSection>().Any(x => x.Scroller == ResourceScroller);
+                    var hasTimeScrollbar = RowSummarySections.OfType<GridViewScrollSection>().Any(x => x.Scroller == TimeScroller) || ColumnSummarySections.OfType<GridViewScrollSection>().Any(x => x.Scroller == TimeScroller);
+                    var hasResourceScrollbar = RowSummarySections.OfType<GridViewScrollSection>().Any(x => x.Scroller == ResourceScroller) || ColumnSummarySections.OfType<GridViewScrollSection>().Any(x => x.Scroller == ResourceScroller);
 
                     ColumnHeaderSections.Clear();
                     RowHeaderSections.Clear();
@@ -172,24 +172,24 @@ namespace FenraNix.WinSchedulers
 
                     if (value)
                     {
-                        if (columnResource)
+                        if (hasResourceHeader)
                             ColumnHeaderSections.Add(new Sections.TimeSchedulerHeaderSection { Size = 40 });
-                        if (columnTime)
+                        if (hasTimeHeader)
                             RowHeaderSections.Add(new Sections.TimeSchedulerTimeHeaderSection { Size = 120 });
-                        if (rowResource)
+                        if (hasResourceScrollbar)
                             ColumnSummarySections.Add(new GridViewScrollSection(ResourceScroller));
-                        if (rowTime)
+                        if (hasTimeScrollbar)
                             RowSummarySections.Add(new GridViewScrollSection(TimeScroller));
                     }
                     else
                     {
-                        if (columnTime)
+                        if (hasTimeHeader)
                             ColumnHeaderSections.Add(new Sections.TimeSchedulerTimeHeaderSection { Size = 40 });
-                        if (columnResource)
+                        if (hasResourceHeader)
                             RowHeaderSections.Add(new Sections.TimeSchedulerHeaderSection { Size = 120 });
-                        if (rowTime)
+                        if (hasTimeScrollbar)
                             ColumnSummarySections.Add(new GridViewScrollSection(TimeScroller));
-                        if (rowResource)
+                        if (hasResourceScrollbar)
                             RowSummarySections.Add(new GridViewScrollSection(ResourceScroller));
                     }
 
@@ -209,7 +209,7 @@ namespace FenraNix.WinSchedulers
         private GridViewScrollSection HorizontalScrollbar => ColumnSummarySections.FirstOrDefault(x => x is GridViewScrollSection) as GridViewScrollSection;
 
         #endregion
-        #region ** ..ctor
+        #region Constructor
 
         public TimeScheduler()
         {
@@ -305,13 +305,13 @@ namespace FenraNix.WinSchedulers
         /// </summary>
         private void RefreshVisibleDateTimeInterval()
         {
-            var summaryScroll = VerticalTimeLine ? VerticalScrollbar : HorizontalScrollbar;
-            var taskScroll = !VerticalTimeLine ? VerticalScrollbar : HorizontalScrollbar;
+            var timeScrollbar = VerticalTimeLine ? VerticalScrollbar : HorizontalScrollbar;
+            var resourceScrollbar = !VerticalTimeLine ? VerticalScrollbar : HorizontalScrollbar;
 
             if (VisibleDateTimeInterval.IsEmpty)
             {
-                summaryScroll.MinimumOffset = 0;
-                summaryScroll.MaximumOffset = 1;
+                timeScrollbar.MinimumOffset = 0;
+                timeScrollbar.MaximumOffset = 1;
             }
             else
             {
@@ -321,12 +321,12 @@ namespace FenraNix.WinSchedulers
                 var start = (double)(visibleInterval.Start.Ticks - TimeScroller.ExtentInterval.Start.Ticks) / ticks;
                 var end = (double)(visibleInterval.End.Ticks - TimeScroller.ExtentInterval.Start.Ticks) / ticks;
 
-                summaryScroll.MinimumOffset = start;
-                summaryScroll.MaximumOffset = end;
+                timeScrollbar.MinimumOffset = start;
+                timeScrollbar.MaximumOffset = end;
             }
 
-            taskScroll.MinimumOffset = 0;
-            taskScroll.MaximumOffset = 1;
+            resourceScrollbar.MinimumOffset = 0;
+            resourceScrollbar.MaximumOffset = 1;
         }
 
         /// <summary>
@@ -472,11 +472,7 @@ namespace FenraNix.WinSchedulers
                 }
             }
 
-            var x = 0d;
-            var y = 0d;
-            var width = tasksSection.Bounds.Width;
-            var height = tasksSection.Bounds.Height;
-            var bounds = new Rect(x, y, width, height);
+            var bounds = new Rect(0, 0, tasksSection.Bounds.Width, tasksSection.Bounds.Height);
 
             //
             // Vertical "lines"
@@ -492,7 +488,7 @@ namespace FenraNix.WinSchedulers
             var scaleLinePartCount = 1;
 
             // Picks the time-scale labels from the length of one scale step: under 8 hours shows
-            // hour lines within day sections, weekday included under 2.4 hours; under 2.5 years
+            // hour lines within day sections, weekday included under 2.4 hours; under 91.25 days
             // shows day lines within month or year sections; longer shows year lines only.
             if (scale.Ticks < 288000000000)
             {
@@ -619,17 +615,16 @@ namespace FenraNix.WinSchedulers
                 }
             }
             
-            var hours = scroller.Scale;
             // At a scale of 2 hours or less, tasks are snapped outward to whole scale steps unless
             // ExactTaskDates is set.
-            var timeInTask2 = hours.TotalHours <= 2;
+            var snapToScale = scroller.Scale.TotalHours <= 2;
 
             //
             // Task positions
             //
             foreach (var task in View.Tasks.Values)
             {
-                if (!ViewOptions.ExactTaskDates && timeInTask2)
+                if (!ViewOptions.ExactTaskDates && snapToScale)
                 {
                     // Task Interval
                     timeStart = new DateTime(task.Interval.Start.Ticks - task.Interval.Start.TimeOfDay.Ticks % scroller.Scale.Ticks);
@@ -660,23 +655,23 @@ namespace FenraNix.WinSchedulers
             //
             // Tasks bounds
             //
-            foreach (var resourceTask in View.Tasks.Values.GroupBy(x => x.Resource))
+            foreach (var resourceTasks in View.Tasks.Values.GroupBy(x => x.Resource))
             {
                 // Lanes are computed per resource before bounds, as the bounds need StartShift and
                 // EndShift.
-                LayoutTasks(resourceTask);
+                LayoutTasks(resourceTasks);
 
                 // Tasks of a resource with no visible header are hidden just before the first or
                 // just after the last header, so connections to them still point off-screen in the
                 // right direction.
-                if (!resourceHeadersByResource.TryGetValue(resourceTask.Key, out var resourceHeader))
+                if (!resourceHeadersByResource.TryGetValue(resourceTasks.Key, out var resourceHeader))
                 {
-                    var resourceIndex = resources.IndexOf(resourceTask.Key);
+                    var resourceIndex = resources.IndexOf(resourceTasks.Key);
                     var lastHeader = resourceHeaders.Last();
                     var lastIndex = resources.IndexOf(lastHeader.Data);
                     var x1 = resourceIndex < lastIndex ? -10 : lastHeader.Shift + lastHeader.Size + 10;
 
-                    foreach (var task in resourceTask)
+                    foreach (var task in resourceTasks)
                     {
                         task.Bounds = orientation.ToRect(x1, task.StartPosition, 0, task.EndPosition - task.StartPosition);
                         task.Visible = false;
@@ -684,7 +679,7 @@ namespace FenraNix.WinSchedulers
                 }
                 else
                 {
-                    foreach (var task in resourceTask)
+                    foreach (var task in resourceTasks)
                     {
                         var size = resourceHeader.Size - 4;
                         var maximumHeightPercentage = maximumHeightPercentageDelegate?.Invoke(task.Data) ?? 1;
@@ -731,7 +726,7 @@ namespace FenraNix.WinSchedulers
                     var boundStart = orientation.Transform(taskStart.Bounds);
                     var boundEnd = orientation.Transform(taskEnd.Bounds);
 
-                    // Sth vertical or horizontal
+                    // Where the link leaves and enters the tasks, across the time axis
                     var xS = boundStart.X + (ganttConnections ? boundStart.Width / 2 : (boundStart.Width / (taskStart.OutputConnectionCount + 1)) * (connection.OutputConnectionIndex + 1));
                     var xE = boundEnd.X + (ganttConnections ? boundEnd.Width / 2 : (boundEnd.Width / (taskEnd.InputConnectionCount + 1)) * (connection.InputConnectionIndex + 1));
                     var centerX = 0d;
@@ -767,7 +762,7 @@ namespace FenraNix.WinSchedulers
                     // A link with room between the tasks takes a four-point path through centerY;
                     // otherwise it goes 5 pixels past the start task and returns 5 pixels before
                     // the end task, six points in all.
-                    if ((xS == xE ? (taskStart.EndPosition <= taskEnd.StartPosition) : (taskStart.EndPosition + 1 < taskEnd.StartPosition)))
+                    if (xS == xE ? (taskStart.EndPosition <= taskEnd.StartPosition) : (taskStart.EndPosition + 1 < taskEnd.StartPosition))
                     {
                         connection.Points = vertical
                             ? new[] { new Point(xS, taskStart.EndPosition), new Point(xS, centerY), new Point(xE, centerY), new Point(xE, taskEnd.StartPosition) }
@@ -806,9 +801,8 @@ namespace FenraNix.WinSchedulers
                     continue;
                 }
 
-                // The name is reversed: true means no fixed minimum is set, so the range is taken
-                // from the visible points.
-                var hasMinValue = !graph.Graph.ScaleMinValue.HasValue;
+                // True when no fixed minimum is set, so the range is taken from the visible points.
+                var scaleFromPoints = !graph.Graph.ScaleMinValue.HasValue;
                 var visibleMinValue = graph.Graph.ScaleMinValue.GetValueOrDefault();
                 var visibleMaxValue = graph.Graph.ScaleMaxValue.GetValueOrDefault();
                 var positionInit = true;
@@ -827,7 +821,7 @@ namespace FenraNix.WinSchedulers
                         continue;
                     }
 
-                    if (hasMinValue)
+                    if (scaleFromPoints)
                     {
                         if (positionInit)
                         {
@@ -971,7 +965,7 @@ namespace FenraNix.WinSchedulers
         internal BitmapSource RenderExportBitmap(TimeSchedulerExportOptions options)
         {
             // Zero DPI makes RenderTargetBitmap use the default of 96.
-            var bitmap = new RenderTargetBitmap((int)ActualWidth, (int)ActualHeight, 0, 0, System.Windows.Media.PixelFormats.Default);
+            var bitmap = new RenderTargetBitmap((int)ActualWidth, (int)ActualHeight, 0, 0, PixelFormats.Default);
             var visual = new DrawingVisual();
 
             using (var dc = visual.RenderOpen())
@@ -985,7 +979,7 @@ namespace FenraNix.WinSchedulers
             var newBitmap = new FormatConvertedBitmap();
             newBitmap.BeginInit();
             newBitmap.Source = bitmap;
-            newBitmap.DestinationFormat = System.Windows.Media.PixelFormats.Gray16;
+            newBitmap.DestinationFormat = PixelFormats.Gray16;
             newBitmap.EndInit();
 
             return newBitmap;
@@ -1049,7 +1043,7 @@ namespace FenraNix.WinSchedulers
         {
             var columns = new List<List<TimeTask>>();
             var lastEnd = double.NaN;
-            foreach (var task in tasks.OrderBy(ev => ev.StartPosition).ThenBy(ev => ev.EndPosition).ThenBy(ev => ev.Data.GetHashCode()))
+            foreach (var task in tasks.OrderBy(x => x.StartPosition).ThenBy(x => x.EndPosition).ThenBy(x => x.Data.GetHashCode()))
             {
                 // Hidden tasks take the full lane width without taking part in the layout.
                 if (!task.Visible)
@@ -1067,17 +1061,17 @@ namespace FenraNix.WinSchedulers
                     lastEnd = double.NaN;
                 }
 
-                var overlaps = false;
+                var placed = false;
                 foreach (var col in columns)
                 {
                     if (!col.Last().IntersectsWith(task))
                     {
                         col.Add(task);
-                        overlaps = true;
+                        placed = true;
                         break;
                     }
                 }
-                if (!overlaps)
+                if (!placed)
                     columns.Add(new List<TimeTask> { task });
 
                 if (double.IsNaN(lastEnd) || task.EndPosition > lastEnd)
@@ -1098,11 +1092,11 @@ namespace FenraNix.WinSchedulers
 
             foreach (var col in columns)
             {
-                foreach (var iv in col)
+                foreach (var task in col)
                 {
-                    var count = ExpandTask(iv, index, columns);
-                    iv.StartShift = index / width;
-                    iv.EndShift = (index + count) / width;
+                    var count = ExpandTask(task, index, columns);
+                    task.StartShift = index / width;
+                    task.EndShift = (index + count) / width;
                 }
                 ++index;
             }
@@ -1111,14 +1105,14 @@ namespace FenraNix.WinSchedulers
         /// Counts the lanes to the right, starting with its own, up to the first lane holding a
         /// task that crosses this one.
         /// </summary>
-        private int ExpandTask(TimeTask ev, int iColumn, List<List<TimeTask>> columns)
+        private int ExpandTask(TimeTask task, int columnIndex, List<List<TimeTask>> columns)
         {
             var expand = 1;
-            foreach (var col in columns.Skip(iColumn + 1))
+            foreach (var col in columns.Skip(columnIndex + 1))
             {
-                foreach (var iv in col)
+                foreach (var other in col)
                 {
-                    if (iv.IntersectsWith(ev))
+                    if (other.IntersectsWith(task))
                         return expand;
                 }
                 ++expand;
@@ -1243,16 +1237,16 @@ namespace FenraNix.WinSchedulers
 
                     // Saved so a cancelled TaskMoving can restore the state before this step.
                     var resource = m_movingTaskInfo.Resource;
-                    var dateTime = m_movingTaskInfo.Interval;
+                    var interval = m_movingTaskInfo.Interval;
 
-                    var th = TaskMoving;
+                    var handler = TaskMoving;
                     var result = m_movingTaskInfo.SetNewInfo(e.GetPosition(this));
-                    if (result && th != null)
+                    if (result && handler != null)
                     {
                         // The last argument flags a resize that actually changed the duration; a
                         // pure move keeps the duration, so it stays false.
-                        var args = new TimeSchedulerTaskMovingEventArgs(m_movingTaskInfo.Task, m_movingTaskInfo.Resource, m_movingTaskInfo.Interval, (m_movingTaskInfo.ResizeTop || m_movingTaskInfo.ResizeBottom) && dateTime.Duration != m_movingTaskInfo.Interval.Duration);
-                        th(this, args);
+                        var args = new TimeSchedulerTaskMovingEventArgs(m_movingTaskInfo.Task, m_movingTaskInfo.Resource, m_movingTaskInfo.Interval, (m_movingTaskInfo.ResizeTop || m_movingTaskInfo.ResizeBottom) && interval.Duration != m_movingTaskInfo.Interval.Duration);
+                        handler(this, args);
 
                         // The handler may adjust the interval (for example snapping) through
                         // args.Interval; on cancel both resource and interval go back to the
@@ -1262,7 +1256,7 @@ namespace FenraNix.WinSchedulers
                         else
                         {
                             m_movingTaskInfo.Resource = resource;
-                            m_movingTaskInfo.Interval = dateTime;
+                            m_movingTaskInfo.Interval = interval;
                         }
                     }
 
@@ -1287,11 +1281,11 @@ namespace FenraNix.WinSchedulers
                     m_movingTaskInfo = null;
 
                     TimeSchedulerTaskMovedEventArgs args = null;
-                    var th = TaskMoved;
-                    if (oldMovingTaskInfo.HasChanged && th != null)
+                    var handler = TaskMoved;
+                    if (oldMovingTaskInfo.HasChanged && handler != null)
                     {
                         args = new TimeSchedulerTaskMovedEventArgs(oldMovingTaskInfo.Task, oldMovingTaskInfo.Resource, oldMovingTaskInfo.Interval);
-                        th(this, args);
+                        handler(this, args);
                     }
 
                     e.Handled = true;
@@ -1307,12 +1301,12 @@ namespace FenraNix.WinSchedulers
                     m_movingTaskInfo = null;
 
                     TimeSchedulerTaskMovedEventArgs args = null;
-                    var th = TaskMoved;
+                    var handler = TaskMoved;
                     var dataSource = DataSource;
-                    if (dataSource != null && th != null)
+                    if (dataSource != null && handler != null)
                     {
                         args = new TimeSchedulerTaskMovedEventArgs(task, dataSource.TaskDescriptor.ResourceDelegate(task), dataSource.TaskDescriptor.IntervalDelegate(task));
-                        th(this, args);
+                        handler(this, args);
                     }
 
                     if (args?.SkipRefresh != true)
@@ -1390,13 +1384,13 @@ namespace FenraNix.WinSchedulers
                     // zoom, then the view scrolls by the distance that time moved on screen.
                     var p = Mouse.GetPosition(this);
                     var ok = false;
-                    var ticks = DateTime.MinValue;
+                    var timeAtCursor = DateTime.MinValue;
                     var shift = 0d;
                     if (ContentSection.Bounds.Contains(p))
                     {
                         p.Offset(-ContentSection.Bounds.X, -ContentSection.Bounds.Y);
                         shift = VerticalTimeLine ? p.Y : p.X;
-                        ticks = TimeScroller.PositionOnScreenToDateTime(shift);
+                        timeAtCursor = TimeScroller.PositionOnScreenToDateTime(shift);
                         ok = true;
                     }
 
@@ -1407,7 +1401,7 @@ namespace FenraNix.WinSchedulers
 
                     if (ok)
                     {
-                        var x = TimeScroller.DateTimeToPositionOnScreen(ticks);
+                        var x = TimeScroller.DateTimeToPositionOnScreen(timeAtCursor);
                         TimeScroller.Scroll(x - shift);
                     }
                 }
@@ -1482,28 +1476,28 @@ namespace FenraNix.WinSchedulers
                 }
             }
 
-            public MovingTaskInfo(TimeScheduler TimeScheduler, TimeTask task, Point point)
+            public MovingTaskInfo(TimeScheduler timeScheduler, TimeTask task, Point point)
             {
-                m_timeScheduler = TimeScheduler;
+                m_timeScheduler = timeScheduler;
 
                 Task = task.Data;
                 Resource = task.Resource;
                 Interval = task.Interval;
 
-                Offset = TimeScheduler.VerticalTimeLine
-                    ? (point.Y - TimeScheduler.ContentSection.Bounds.Y) - task.Bounds.Top
-                    : (point.X - TimeScheduler.ContentSection.Bounds.X) - task.Bounds.Left;
+                Offset = timeScheduler.VerticalTimeLine
+                    ? (point.Y - timeScheduler.ContentSection.Bounds.Y) - task.Bounds.Top
+                    : (point.X - timeScheduler.ContentSection.Bounds.X) - task.Bounds.Left;
 
                 // Grabbing within 4 pixels of the leading edge resizes the start instead of
                 // moving; both resize checks use Width, so very narrow tasks (10 pixels or less)
                 // can only be moved.
                 ResizeTop = Offset <= 4 && task.Bounds.Width > 10;
-                ResizeBottom = Offset >= (TimeScheduler.VerticalTimeLine ? task.Bounds.Height : task.Bounds.Width) - 4 && task.Bounds.Width > 10;
+                ResizeBottom = Offset >= (timeScheduler.VerticalTimeLine ? task.Bounds.Height : task.Bounds.Width) - 4 && task.Bounds.Width > 10;
                 // For a bottom resize the offset becomes negative (distance back from the trailing
                 // edge), so subtracting it in SetNewInfo lands on the trailing edge rather than
                 // the grab point.
                 if (ResizeBottom)
-                    Offset = Offset - (TimeScheduler.VerticalTimeLine ? task.Bounds.Height : task.Bounds.Width);
+                    Offset = Offset - (timeScheduler.VerticalTimeLine ? task.Bounds.Height : task.Bounds.Width);
 
                 StartDateTime = DateTime.Now;
             }
